@@ -107,6 +107,7 @@ public class Dain : MonoBehaviour {
 			}
 		} else if (assigned) {
 			wantsToTalk = false;
+			assigned = false;
 			currentmsgindex = 0;
 			Time.timeScale = 1;
 			if (!MissionTracker.isFinished()) {

@@ -13,7 +13,8 @@ using Xunit;
 public class JobTests
 {
 	public JobTests() {
-		EngineHost.DataPath = Path.Combine(Path.GetTempPath(), "fly-tests-" + Guid.NewGuid());
+		EngineHost.DataPath = Path.Combine(Path.GetTempPath(), "fly-tests");
+		if (Directory.Exists(EngineHost.DataPath)) Directory.Delete(EngineHost.DataPath, true);
 		Example.BuildScene();
 	}
 
@@ -124,6 +125,11 @@ public class JobTests
 		Assert.Equal("", Text("TaskText"));
 		Assert.Equal("", Text("DescriptionText"));
 		Assert.Contains("box: Success! Go talk to Dain.", EngineHost.Drawn);
+		// Out of Dain's range after the talk, Escape keeps the game paused.
+		Play("hold Escape", "wait 2");
+		Assert.Equal(0, Time.timeScale);
+		Assert.Contains("button: PLAY", EngineHost.Drawn);
+		Play("hold Escape");
 
 		Play("hold DownArrow 35", "hold UpArrow 35");
 		Assert.DoesNotContain("box: Success! Go talk to Dain.", EngineHost.Drawn);
