@@ -440,7 +440,7 @@ public class Fly : MonoBehaviour
 	
 	public bool GetLandingAssistanceActive()
 	{
-		return LandingAssistanceActive;
+		return LandingAssistanceAllowed;
 	}
 	
 	public bool Landed()

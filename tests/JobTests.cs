@@ -95,6 +95,15 @@ public class JobTests
 		Assert.Equal(0.2f, Vector3.Distance(FlyAt.position, third.position), 3);
 	}
 
+	[Fact]
+	public void J6_landing_assistance_is_on_within_the_flys_trigger_volume_reach_of_the_floor_and_off_past_it() {
+		Assert.True(Fly.GetLandingAssistanceActive());
+		Assert.True((bool)typeof(Fly).GetField("LandingOnSchool", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Fly));
+		Play("hold W 40");
+		Assert.True(FlyAt.position.y > 0.6f);
+		Assert.False(Fly.GetLandingAssistanceActive());
+	}
+
 	/// <summary>
 	/// MissionTracker's state is static and the game never resets it, so the whole talk, mission and
 	/// talk-again flow is this one test.
