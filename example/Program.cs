@@ -69,10 +69,10 @@ public static class Example
 		string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
 		if (words.Length == 0 || words[0].StartsWith("#")) return null;
 		EngineHost.ReleaseKeys();
-		int frames = 1;
-		bool counted = words[0] != "mouse" && words.Length > 1 && int.TryParse(words[^1], out frames);
-		if (words[0] == "mouse" && words.Length > 3 && !int.TryParse(words[3], out frames)) return "usage: mouse X|Y|ScrollWheel VALUE [N]";
-		if (!counted && words[0] != "mouse") frames = 1;
+		// The frame count N stands last: after the keys, or after a mouse axis's value.
+		int countAt = words[0] == "mouse" ? 3 : words.Length - 1, frames = 1;
+		bool counted = countAt > 0 && countAt < words.Length && int.TryParse(words[countAt], out frames);
+		if (!counted) frames = 1;
 		string rest = line.Trim().Substring(words[0].Length).Trim();
 		switch (words[0]) {
 		case "hold":

@@ -58,7 +58,7 @@ namespace UnityEngine
 	/// <summary>What the host program that plays the engine's part calls and sets.</summary>
 	public static class EngineHost
 	{
-		public const float FixedStep = 0.02f;
+		const float FixedStep = 0.02f;
 		/// <summary>Keys held in the next frame, and the mouse axes' values.</summary>
 		public static readonly HashSet<KeyCode> Held = new HashSet<KeyCode>();
 		public static readonly Dictionary<string, float> Axes = new Dictionary<string, float>();
