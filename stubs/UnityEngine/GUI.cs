@@ -1,16 +1,16 @@
 // The game engine's plain stand-in: immediate-mode GUI calls, recorded as text for the host.
 namespace UnityEngine
 {
+	/// <summary>Nothing is laid out, so a rectangle keeps nothing.</summary>
 	public struct Rect
 	{
-		public float x, y, width, height;
-		public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
+		public Rect(float x, float y, float width, float height) { }
 	}
 
+	/// <summary>Nothing is drawn in colour, so a colour keeps nothing.</summary>
 	public struct Color
 	{
-		public float r, g, b, a;
-		public static Color white { get { return new Color { r = 1, g = 1, b = 1, a = 1 }; } }
+		public static Color white { get { return new Color(); } }
 	}
 
 	public class GUIStyle { public int fontSize; }
