@@ -110,6 +110,7 @@ public class Dain : MonoBehaviour {
 			assigned = false;
 			currentmsgindex = 0;
 			Time.timeScale = 1;
+			AudioListener.pause = false;
 			if (!MissionTracker.isFinished()) {
 				MissionTracker.Start();
 			}					

@@ -416,7 +416,7 @@ public class Fly : MonoBehaviour
 		// Shortest-arc form: xyz is the cross product and w is |from||to| + dot. Example: from
 		// (1,0,0) to (0,1,0) gives (0,0,1,1), which is a 90° turn about z once normalised.
 		axis = Vector3.Cross (from, to);
-		if (float.IsNaN(axis.x))
+		if (axis == Vector3.zero)
 		{
 			Vector3 dummy = new Vector3(to.x, to.y, to.z + 1);
 			axis = Vector3.Cross (from, dummy);
@@ -431,7 +431,6 @@ public class Fly : MonoBehaviour
 			// rotation.
 			q = Quaternion.Lerp(q, q, 0.0f);
 		} catch (Exception ex) {
-			//Gives an error when 'from' and 'to' are inverted because Vector3.Cross == zero
 			q = Quaternion.identity;
 		}
 		return q;

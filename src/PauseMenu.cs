@@ -325,6 +325,7 @@ public class PauseMenu : MonoBehaviour {
   void UnPauseGame() {
     Time.timeScale = savedTimeScale;
     currentPage = Page.None;
+    AudioListener.pause = false;
   }
 
   bool IsGamePaused() {
@@ -332,7 +333,7 @@ public class PauseMenu : MonoBehaviour {
   }
 
   void OnApplicationPause(bool pause) {
-    // Audio is muted only when the app loses focus while already paused. It is not unmuted here.
+    // Audio is muted only when the app loses focus while already paused; resuming unmutes it.
     if (IsGamePaused()) {
       AudioListener.pause = true;
     }

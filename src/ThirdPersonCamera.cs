@@ -86,7 +86,7 @@ public class ThirdPersonCamera : MonoBehaviour {
     q = new Quaternion();
 
     Vector3 cross = Vector3.Cross(from, to);
-    if (float.IsNaN(cross.x)){
+    if (cross == Vector3.zero){
       Vector3 to_bend = new Vector3(to.x, to.y, to.z + 1);
       cross = Vector3.Cross(from, to_bend);
     }

@@ -122,10 +122,13 @@ public class JobTests
 		Play("hold E");
 		Assert.Equal(0, Time.timeScale);
 		Assert.Contains("box: Dain: My name is Dain and I can't see.", EngineHost.Drawn);
-		Play("hold E", "hold E");
+		// Losing focus while the talk pauses the game mutes the audio until the talk ends.
+		Play("focus off", "hold E", "hold E");
+		Assert.True(AudioListener.pause);
 		Assert.Equal("", Text("TaskText"));
 		Play("hold E");
 		Assert.Equal(1, Time.timeScale);
+		Assert.False(AudioListener.pause);
 		Assert.Equal("Turn on the lights!", Text("TaskText"));
 		Assert.Equal("Go to Haley Hall and flip the light switch.", Text("DescriptionText"));
 
@@ -194,11 +197,13 @@ public class JobTests
 	}
 
 	[Fact]
-	public void J12_losing_focus_while_paused_pauses_the_audio() {
+	public void J12_losing_focus_while_paused_pauses_the_audio_until_the_game_resumes() {
 		Play("focus off");
 		Assert.False(AudioListener.pause);
 		Play("hold Escape", "focus off");
 		Assert.True(AudioListener.pause);
+		Play("hold Escape");
+		Assert.False(AudioListener.pause);
 	}
 
 	[Fact]
