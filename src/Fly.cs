@@ -226,8 +226,7 @@ public class Fly : MonoBehaviour
 		}
 		if (Input.GetKeyDown(getKeyBinding("MaxThrottle")))
 		{
-			// 1 is the same as max_throttle.
-			throttle = 1;
+			throttle = max_throttle;
 		}
 	}
 	
