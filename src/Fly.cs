@@ -246,10 +246,6 @@ public class Fly : MonoBehaviour
 		
 		if (Landed())
 		{
-			Quaternion thisRotation = rigidbody.rotation;
-			Vector3 eulerRotation = thisRotation.eulerAngles;
-			float y = eulerRotation.y;
-			
 			// Walk force along the fly's own forward and right axes.
 			Vector3 grabby = transform.rotation * Vector3.forward * forwardWalk + transform.rotation * Vector3.right * rightWalk;
 			
@@ -410,11 +406,10 @@ public class Fly : MonoBehaviour
 		}
 	 
         Quaternion q = new Quaternion();
-        Vector3 axis = new Vector3();
 		
 		// Shortest-arc form: xyz is the cross product and w is |from||to| + dot. Example: from
 		// (1,0,0) to (0,1,0) gives (0,0,1,1), which is a 90° turn about z once normalised.
-		axis = Vector3.Cross (from, to);
+		Vector3 axis = Vector3.Cross (from, to);
 		if (axis == Vector3.zero)
 		{
 			Vector3 dummy = new Vector3(to.x, to.y, to.z + 1);

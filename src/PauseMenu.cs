@@ -36,26 +36,24 @@ public class PauseMenu : MonoBehaviour {
     toolbarStrings = new string[] {
       "Audio", "Video", "Key Bindings"
     };
-    var _defaults = new Dictionary<string, string>();
-    _defaults.Add("KillThrottle", "X");
-    _defaults.Add("Landing", "H");
-    _defaults.Add("MaxThrottle", "Z");
-    _defaults.Add("PitchDown", "DownArrow");
-    _defaults.Add("PitchUp", "UpArrow");
-    _defaults.Add("ResetZoom", "F");
-    _defaults.Add("RollLeft", "LeftArrow");
-    _defaults.Add("RollRight", "RightArrow");
-    _defaults.Add("ThrottleDown", "S");
-    _defaults.Add("ThrottleUp", "W");
-    _defaults.Add("ToggleCamera", "C");
-    _defaults.Add("WalkBackward", "DownArrow");
-    _defaults.Add("WalkForward", "UpArrow");
-    _defaults.Add("WalkLeft", "LeftArrow");
-    _defaults.Add("WalkRight", "RightArrow");
-    _defaults.Add("YawLeft", "A");
-    _defaults.Add("YawRight", "D");
-
-    defaults = _defaults;
+    defaults = new Dictionary<string, string>();
+    defaults.Add("KillThrottle", "X");
+    defaults.Add("Landing", "H");
+    defaults.Add("MaxThrottle", "Z");
+    defaults.Add("PitchDown", "DownArrow");
+    defaults.Add("PitchUp", "UpArrow");
+    defaults.Add("ResetZoom", "F");
+    defaults.Add("RollLeft", "LeftArrow");
+    defaults.Add("RollRight", "RightArrow");
+    defaults.Add("ThrottleDown", "S");
+    defaults.Add("ThrottleUp", "W");
+    defaults.Add("ToggleCamera", "C");
+    defaults.Add("WalkBackward", "DownArrow");
+    defaults.Add("WalkForward", "UpArrow");
+    defaults.Add("WalkLeft", "LeftArrow");
+    defaults.Add("WalkRight", "RightArrow");
+    defaults.Add("YawLeft", "A");
+    defaults.Add("YawRight", "D");
     
   }
 

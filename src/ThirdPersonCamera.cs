@@ -82,8 +82,7 @@ public class ThirdPersonCamera : MonoBehaviour {
       return Quaternion.identity;
     }
 
-    Quaternion q;
-    q = new Quaternion();
+    Quaternion q = new Quaternion();
 
     Vector3 cross = Vector3.Cross(from, to);
     if (cross == Vector3.zero){
