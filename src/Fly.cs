@@ -28,7 +28,7 @@ public class Fly : MonoBehaviour
 	/// landed.
 	/// </summary>
 	Vector3 LandingAssistanceDirection;
-	Quaternion ThirdPersonTransform;
+	Quaternion ThirdPersonRotation;
 	/// <summary>
 	/// Time.time of the latest OnCollisionStay, read by Landed.
 	/// </summary>
@@ -76,7 +76,7 @@ public class Fly : MonoBehaviour
 		
 		// This yaw-only start value is replaced with the third-person camera's rotation on every
 		// physics tick.
-		ThirdPersonTransform = Quaternion.Euler(0.0f, transform.localRotation.eulerAngles.y, 0.0f);
+		ThirdPersonRotation = Quaternion.Euler(0.0f, transform.localRotation.eulerAngles.y, 0.0f);
 		
 		
 		// Starts in third person. The toggle flips both flags, so exactly one camera stays
@@ -242,20 +242,20 @@ public class Fly : MonoBehaviour
 		
 		// In third person, rotation commands are read in the camera's frame, so steering follows
 		// the view rather than the body.
-		ThirdPersonTransform = CameraThird.transform.rotation;
+		ThirdPersonRotation = CameraThird.transform.rotation;
 		
 		if (Landed())
 		{
 			// Walk force along the fly's own forward and right axes.
-			Vector3 grabby = transform.rotation * Vector3.forward * forwardWalk + transform.rotation * Vector3.right * rightWalk;
+			Vector3 walkForce = transform.rotation * Vector3.forward * forwardWalk + transform.rotation * Vector3.right * rightWalk;
 			
-			rigidbody.AddForce(grabby);
+			rigidbody.AddForce(walkForce);
 			
 			// Keeps the current heading but flattens it into the surface plane, so LookRotation
 			// gets a forward vector at right angles to the surface normal it uses as up.
-			Vector3 feh = Perpendicularize(rigidbody.rotation * Vector3.forward, -LandingAssistanceDirection);
+			Vector3 heading = Perpendicularize(rigidbody.rotation * Vector3.forward, -LandingAssistanceDirection);
 			
-			rigidbody.rotation = Quaternion.LookRotation(feh, -LandingAssistanceDirection); 
+			rigidbody.rotation = Quaternion.LookRotation(heading, -LandingAssistanceDirection); 
 			
 				// Cancels world gravity on the body and adds a pull of equal size toward the
 				// surface. With gravity 9.81 and mass m, the net pull is 9.81·m along
@@ -288,7 +288,7 @@ public class Fly : MonoBehaviour
         }
 		else if (CameraThird.enabled)
 		{
-			rigidbody.angularVelocity = ThirdPersonTransform * new Vector3(-pitch, yaw, roll) * rotational_speed;
+			rigidbody.angularVelocity = ThirdPersonRotation * new Vector3(-pitch, yaw, roll) * rotational_speed;
 		}
 	}
 	
@@ -315,15 +315,15 @@ public class Fly : MonoBehaviour
 	
 	Vector3 AverageDirection(ContactPoint[] arr)
 	{
-		Vector3 thelist = Vector3.zero;
+		Vector3 sum = Vector3.zero;
 		foreach(ContactPoint cp in arr)
 		{
-			thelist += cp.normal;
+			sum += cp.normal;
 		}
 		// The mean of the normals is not unit length, which is why the caller normalises it. An
 		// empty array would divide zero by zero and give NaN components.
-		thelist = (thelist / arr.Length);
-		return thelist;
+		sum = (sum / arr.Length);
+		return sum;
 	}
 	
 	void OnCollisionExit(Collision col)

@@ -19,7 +19,7 @@ public class MissionTracker : MonoBehaviour {
 	static bool complete = false;
 	
 	//mission factories
-	delegate object MahAction();
+	delegate object MissionFactory();
 	
 	// Missions can be enumerated here for code clarity
 	public enum Mission
@@ -39,7 +39,7 @@ public class MissionTracker : MonoBehaviour {
 	/// Each lookup builds a new mission instance, so nothing is kept in a mission object between
 	/// calls.
 	/// </summary>
-	static Dictionary<Mission, MahAction> missions = new Dictionary<Mission, MahAction> {
+	static Dictionary<Mission, MissionFactory> missions = new Dictionary<Mission, MissionFactory> {
 		{ Mission.MissionTurnOnTheLights, 										// << enum key
 			() => { return new MissionTurnOnTheLights(); }  					// << delegate function
 		},
