@@ -30,7 +30,7 @@ public class JobTests
 	static void Near(Vector3 expected, Vector3 actual) { Assert.True(Vector3.Distance(expected, actual) < 1e-3f, expected + " != " + actual); }
 
 	[Fact]
-	public void J1_start_builds_the_scene_with_the_fly_landed_and_Dains_prompt() {
+	public void start_builds_the_scene_with_the_fly_landed_and_Dains_prompt() {
 		Assert.True(Fly.Landed());
 		Assert.Equal(0.05f, FlyAt.position.y, 3);
 		Assert.False(Camera("CameraFirst").enabled);
@@ -41,7 +41,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void J2_thrust_lifts_the_fly_and_turning_keys_turn_it() {
+	public void thrust_lifts_the_fly_and_turning_keys_turn_it() {
 		Play("hold W 40");
 		Assert.False(Fly.Landed());
 		float height = FlyAt.position.y;
@@ -54,7 +54,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void J3_touching_a_surface_kills_throttle_and_lands_the_fly_turned_to_it_then_arrows_walk_it() {
+	public void touching_a_surface_kills_throttle_and_lands_the_fly_turned_to_it_then_arrows_walk_it() {
 		Play("hold W 20", "hold RightArrow 3", "hold S 25");
 		Assert.NotEqual(0, Fly.throttle);
 		Assert.NotEqual(Vector3.up, FlyAt.rotation * Vector3.up);
@@ -70,7 +70,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void J4_C_swaps_the_first_and_third_person_cameras() {
+	public void C_swaps_the_first_and_third_person_cameras() {
 		Play("hold UpArrow 10", "hold C");
 		Assert.True(Camera("CameraFirst").enabled);
 		Assert.False(Camera("CameraThird").enabled);
@@ -81,7 +81,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void J5_the_third_person_camera_follows_and_zooms_within_its_range_but_not_while_paused() {
+	public void the_third_person_camera_follows_and_zooms_within_its_range_but_not_while_paused() {
 		Play("hold UpArrow 10");
 		Transform third = GameObject.Find("CameraThird").transform;
 		Assert.Equal(0.2f, Vector3.Distance(FlyAt.position, third.position), 3);
@@ -96,7 +96,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void J6_landing_assistance_is_on_within_the_flys_trigger_volume_reach_of_the_floor_and_off_past_it() {
+	public void landing_assistance_is_on_within_the_flys_trigger_volume_reach_of_the_floor_and_off_past_it() {
 		Assert.True(Fly.GetLandingAssistanceActive());
 		Assert.True((bool)typeof(Fly).GetField("LandingOnSchool", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Fly));
 		Play("hold W 40");
@@ -109,7 +109,7 @@ public class JobTests
 	/// talk-again flow is this one test.
 	/// </summary>
 	[Fact]
-	public void J7_J8_Dain_hands_out_the_lights_mission_the_switch_completes_it_and_Dain_says_his_finished_lines() {
+	public void Dain_hands_out_the_lights_mission_the_switch_completes_it_and_Dain_says_his_finished_lines() {
 		// Walk onto the switch and back before the mission: nothing happens.
 		Play("hold UpArrow 35", "hold DownArrow 35");
 		Assert.True(FlyAt.position.z > 3);
@@ -153,7 +153,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void J9_the_pause_menu_pauses_shows_credits_goes_back_resumes_at_the_earlier_scale_and_exits() {
+	public void the_pause_menu_pauses_shows_credits_goes_back_resumes_at_the_earlier_scale_and_exits() {
 		Time.timeScale = 0.5f;
 		Play("hold Escape");
 		Assert.Equal(0, Time.timeScale);
@@ -169,7 +169,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void J10_the_audio_slider_sets_the_volume_and_the_video_buttons_step_the_quality() {
+	public void the_audio_slider_sets_the_volume_and_the_video_buttons_step_the_quality() {
 		Play("hold Escape", "click OPTIONS", "slide 0.3");
 		Assert.Equal(0.3f, AudioListener.volume);
 		Play("click Video", "click Decrease");
@@ -181,7 +181,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void J11_a_key_rebound_saved_and_reset_in_the_key_bindings_tab() {
+	public void a_key_rebound_saved_and_reset_in_the_key_bindings_tab() {
 		Play("hold Escape", "click OPTIONS", "click Key Bindings", "click ThrottleUp", "hold Q", "click Save Key Bindings");
 		Assert.Contains("ThrottleUp=Q", File.ReadAllLines(Path.Combine(EngineHost.DataPath, ".config")));
 		Play("click Back", "click PLAY", "hold W");
@@ -197,7 +197,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void J12_losing_focus_while_paused_pauses_the_audio_until_the_game_resumes() {
+	public void losing_focus_while_paused_pauses_the_audio_until_the_game_resumes() {
 		Play("focus off");
 		Assert.False(AudioListener.pause);
 		Play("hold Escape", "focus off");
@@ -207,7 +207,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void J13_rotations_the_dictionary_copy_and_the_next_mission() {
+	public void rotations_the_dictionary_copy_and_the_next_mission() {
 		foreach (Func<Vector3, Vector3, Quaternion> rotation in new Func<Vector3, Vector3, Quaternion>[] {
 				new Fly().GetRotation, new ThirdPersonCamera().GetRotation }) {
 			Quaternion q = rotation(new Vector3(2, 0, 0), new Vector3(0, 0, 3));
